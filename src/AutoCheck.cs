@@ -218,7 +218,8 @@ namespace AutoCheck
                     }
                     else
                     {
-                        _baseUri = new Uri(TextBoxUrl.Text);
+                        // The method names are appended to the base Url, so it ends with one slash.
+                        _baseUri = new Uri(TextBoxUrl.Text.TrimEnd('/') + "/");
                     }
                 }
             }
@@ -528,12 +529,12 @@ namespace AutoCheck
                                 { "price", price}
                             };
             // Every value here is a fixed test value or a configured setting, except tradeNo and
-            // the price. tradeNo is the local time to the second, such as 20240101120000, so two
-            // orders placed within the same second carry the same tradeNo.
+            // the price. tradeNo is the local time to the millisecond, such as 20240101120000123,
+            // so that the orders of one run carry distinct trade numbers.
             var plainTextParam = new Dictionary<string, object>() {
                     {"appKey",TextBoxAppKey.Text},
                     {"accessToken",token.AccessToken},
-                     {"tradeNo",string.Format("{0:yyyyMMddHHmmss}",DateTime.Now)},
+                     {"tradeNo",string.Format("{0:yyyyMMddHHmmssfff}",DateTime.Now)},
                     { "sku",new List<Dictionary<string, string>>(){ skuParam }},
                      {"name","测试用户"},
                     { "provinceId",_setProvinceId},
