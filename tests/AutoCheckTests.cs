@@ -41,6 +41,26 @@ namespace AutoCheckTests
         }
 
         [Fact]
+        public void EntryPointOpensTheMainWindow()
+        {
+            var before = Application.OpenForms.Cast<Form>().ToList();
+            string title = null, button = null;
+            EventHandler idle = null;
+            idle = (sender, e) =>
+            {
+                Application.Idle -= idle;
+                var form = Application.OpenForms.Cast<Form>().Except(before).Single();
+                title = form.Text;
+                button = Control<Button>((AutoCheckForm)form, "BtnAutoCheck").Text;
+                form.Close();
+            };
+            Application.Idle += idle;
+            typeof(AutoCheckForm).Assembly.EntryPoint.Invoke(null, null);
+            Assert.Equal("电商连接检查点", title);
+            Assert.Equal("一键测试", button);
+        }
+
+        [Fact]
         public void InputCheckReportsEveryMissingOrWrongInputAndCallsNothing()
         {
             var output = Click("", "", "");
