@@ -145,9 +145,9 @@ namespace AutoCheck
                                     {
                                         apiName = _api["Detail"];
                                         var productDetailResult = GetProductDetail(tokenResult, item2);
-                                        // Image, shelf, inventory and price results are logged but
-                                        // never gate the order. Only a failed detail call skips
-                                        // the rest for that SKU.
+                                        // Image, shelf and inventory results are logged but never
+                                        // gate the order. A failed detail call skips the rest for
+                                        // that SKU, and a price call with no price skips its order.
                                         if (productDetailResult.IsSuccess)
                                         {
                                             apiName = _api["Image"];
@@ -159,12 +159,12 @@ namespace AutoCheck
                                             apiName = _api["Price"];
                                             var DisCountResult = GetDisCount(tokenResult, item2);
                                             apiName = _api["Order"];
-                                            // Only the first PriceList entry is read. If the price
-                                            // call failed, or returned no PriceList, this line
-                                            // throws. That exception ends the whole run, and the
-                                            // catch block reports it under the Order address,
-                                            // because apiName was already moved on.
-                                            var orderResult = CreateOrder(tokenResult, productDetailResult, DisCountResult.PriceList[0].Price);
+                                            // Only the first PriceList entry is read, so the order is
+                                            // placed only when the price call returned one.
+                                            if (DisCountResult.PriceList != null && DisCountResult.PriceList.Count > 0)
+                                            {
+                                                var orderResult = CreateOrder(tokenResult, productDetailResult, DisCountResult.PriceList[0].Price);
+                                            }
 
                                         }
 
@@ -193,10 +193,9 @@ namespace AutoCheck
         public bool CheckParams()
         {
             var result = true;
-            // A configured Token address skips Url validation, so _baseUri stays null, or keeps
-            // the value from an earlier click. Any other endpoint with no configured address then
-            // dereferences _baseUri in the dictionary build and throws NullReferenceException.
-            if (!string.IsNullOrEmpty(_setToken))
+            // The Url is not checked only when all nine addresses are configured. Any endpoint
+            // without one is built from _baseUri.
+            if (new[] { _setToken, _setCategory, _setPool, _setDetial, _setImage, _setShelves, _setInventory, _setPrice, _setOrder }.All(set => !string.IsNullOrEmpty(set)))
             {
                 result = true;
             }
@@ -336,9 +335,8 @@ namespace AutoCheck
             var deserializeResult = JsonConvert.DeserializeObject<PoolResut>(stringResult);
 
             OutPutMsg(_deserializeName + deserializeResult.IsSuccess, deserializeResult.IsSuccess ? Color.Green : Color.Red);
-            // This requires SKu to be non-null even when IsSuccess is false. If the response
-            // carries no SKu array, Count() throws before the pass line is written.
-            var passResult = deserializeResult.SKu.Count() > 0 && deserializeResult.IsSuccess;
+            // A failed call may carry no SKu array, so IsSuccess is read first.
+            var passResult = deserializeResult.IsSuccess && deserializeResult.SKu.Count() > 0;
 
             OutPutMsg(_passName + (passResult ? "通过" : "不通过, 返回的 Sku 数量为 0"), passResult ? Color.Green : Color.Red);
             OutPutMsg(_timeName + watch.ElapsedMilliseconds + "毫秒");

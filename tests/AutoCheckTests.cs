@@ -113,33 +113,59 @@ namespace AutoCheckTests
             output = Click(nowhere, AppKey, AppSecret);
             Assert.Equal(Color.Red, ColorOf(output, "接口访问地址:" + nowhere + "/getAccessToken，出错，请排查"));
             Assert.Contains("WebException", File.ReadAllText(log).Substring(logged));
+
+            // A failed pool or price call is marked and the run goes on: the addresses point at
+            // methods that answer these requests with a failure.
+            foreach (var failing in new[] { "Pool", "Price" })
+            {
+                var text = ClickWithSettings(i => Keys[i] == failing ? _url + "/set/getAccessToken" : "", _url)[0];
+                Assert.Contains("是否通过：不通过", text);
+                Assert.DoesNotContain("出错", text);
+                Assert.EndsWith("***************结束************" + Environment.NewLine, text);
+            }
+            Assert.Equal(3, _server.Orders.Count);
         }
 
         [Fact]
         public void SetEndpointsReplaceTheUrl()
         {
-            // The settings are read when the form is built, from the program's config file: the
-            // form runs in an application domain of its own, on a copy of that file with the nine
-            // endpoint keys set.
+            // With all nine addresses set, the Url box is not checked.
+            var output = ClickWithSettings(i => _url + "/set/" + Methods[i], "")[0];
+            Assert.Contains("9. 下单：" + _url + "/set/createOrder", output);
+            Assert.Contains("接口访问地址：" + _url + "/set/createOrder", output);
+            Assert.DoesNotContain("不通过", output);
+            Assert.Equal(6, _server.Orders.Count);
+
+            // With the Token address alone set, the other addresses still come from the Url.
+            var outputs = ClickWithSettings(i => i == 0 ? _url + "/set/" + Methods[0] : "", "", _url);
+            Assert.Contains("请输入Url", outputs[0]);
+            Assert.DoesNotContain("开始测试", outputs[0]);
+            Assert.Contains("3. 商品池：" + _url + "/getProductPool", outputs[1]);
+            Assert.DoesNotContain("不通过", outputs[1]);
+            Assert.Equal(12, _server.Orders.Count);
+        }
+
+        /// <summary>
+        /// The settings are read when the form is built, from the program's config file: the form
+        /// runs in an application domain of its own, on a copy of that file with the nine endpoint
+        /// keys set, and is clicked once for each Url.
+        /// </summary>
+        private string[] ClickWithSettings(Func<int, string> setting, params string[] urls)
+        {
             var configFile = Path.GetTempFileName();
             File.Copy(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, configFile, true);
             var config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = configFile }, ConfigurationUserLevel.None);
             for (var i = 0; i < Keys.Length; i++)
             {
-                config.AppSettings.Settings[Keys[i]].Value = _url + "/set/" + Methods[i];
+                config.AppSettings.Settings[Keys[i]].Value = setting(i);
             }
             config.Save();
             var domain = AppDomain.CreateDomain("settings", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configFile });
             try
             {
-                // With the Token address set, the Url box is not checked.
-                domain.SetData("input", new[] { "", AppKey, AppSecret });
+                domain.SetData("input", new[] { AppKey, AppSecret }.Concat(urls).ToArray());
                 domain.DoCallBack(ClickInDomain);
-                var output = (string)domain.GetData("output");
-                Assert.Contains("9. 下单：" + _url + "/set/createOrder", output);
-                Assert.Contains("接口访问地址：" + _url + "/set/createOrder", output);
-                Assert.DoesNotContain("不通过", output);
-                Assert.Equal(6, _server.Orders.Count);
+                return (string[])domain.GetData("output");
             }
             finally
             {
@@ -151,7 +177,7 @@ namespace AutoCheckTests
         private static void ClickInDomain()
         {
             var input = (string[])AppDomain.CurrentDomain.GetData("input");
-            AppDomain.CurrentDomain.SetData("output", Click(input[0], input[1], input[2]).Text);
+            AppDomain.CurrentDomain.SetData("output", input.Skip(2).Select(url => Click(url, input[0], input[1]).Text).ToArray());
         }
 
         private string AppKey => (string)_data["account"]["appKey"];
