@@ -28,7 +28,7 @@ namespace AutoCheck
         private string _setToken = ConfigurationManager.AppSettings["Token"];
         private string _setCategory = ConfigurationManager.AppSettings["Category"];
         private string _setPool = ConfigurationManager.AppSettings["Pool"];
-        private string _setDetial = ConfigurationManager.AppSettings["Detail"];
+        private string _setDetail = ConfigurationManager.AppSettings["Detail"];
         private string _setImage = ConfigurationManager.AppSettings["Image"];
         private string _setShelves = ConfigurationManager.AppSettings["Shelves"];
         private string _setInventory = ConfigurationManager.AppSettings["Inventory"];
@@ -89,7 +89,7 @@ namespace AutoCheck
                         {"Token",string.IsNullOrEmpty(_setToken)?_baseUri.AbsoluteUri+"getAccessToken":_setToken},
                         {"Category",string.IsNullOrEmpty(_setCategory)?_baseUri.AbsoluteUri+"getProductCategory":_setCategory},
                         {"Pool",string.IsNullOrEmpty(_setPool)?_baseUri.AbsoluteUri+"getProductPool":_setPool},
-                        {"Detail",string.IsNullOrEmpty(_setDetial)?_baseUri.AbsoluteUri+"getProductDetail":_setDetial},
+                        {"Detail",string.IsNullOrEmpty(_setDetail)?_baseUri.AbsoluteUri+"getProductDetail":_setDetail},
                         {"Image",string.IsNullOrEmpty(_setImage)?_baseUri.AbsoluteUri+"getProductImage":_setImage},
                         {"Shelves",string.IsNullOrEmpty(_setShelves)?_baseUri.AbsoluteUri+"getProductOnShelvesInfo":_setShelves},
                         {"Inventory",string.IsNullOrEmpty(_setInventory)?_baseUri.AbsoluteUri+"getProductInventory":_setInventory},
@@ -195,7 +195,7 @@ namespace AutoCheck
             var result = true;
             // The Url is not checked only when all nine addresses are configured. Any endpoint
             // without one is built from _baseUri.
-            if (new[] { _setToken, _setCategory, _setPool, _setDetial, _setImage, _setShelves, _setInventory, _setPrice, _setOrder }.All(set => !string.IsNullOrEmpty(set)))
+            if (new[] { _setToken, _setCategory, _setPool, _setDetail, _setImage, _setShelves, _setInventory, _setPrice, _setOrder }.All(set => !string.IsNullOrEmpty(set)))
             {
                 result = true;
             }
