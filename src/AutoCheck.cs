@@ -128,11 +128,11 @@ namespace AutoCheck
                             // category. A full run therefore makes up to 9 detail-level passes,
                             // and each pass makes six calls. An empty category list simply runs no
                             // pool calls.
-                            var categoryResult3 = categoryResult.Result.Take(3).ToList();
-                            foreach (var item in categoryResult3)
+                            var categoryList = categoryResult.Result.Take(3).ToList();
+                            foreach (var category in categoryList)
                             {
                                 apiName = _api["Pool"];
-                                var poolResult = GetProductPool(tokenResult, item);
+                                var poolResult = GetProductPool(tokenResult, category);
                                 // A successful pool call with zero SKUs is treated as a dead end
                                 // for that category, so nothing deeper runs. GetProductPool
                                 // already flags this case as failed in the output.
@@ -141,29 +141,29 @@ namespace AutoCheck
                                     OutPutMsgNoTime("");
                                     OutPutMsgNoTime("选取前三个商品测试");
                                     var skuList = poolResult.SKu.Take(3).ToList();
-                                    foreach (var item2 in skuList)
+                                    foreach (var sku in skuList)
                                     {
                                         apiName = _api["Detail"];
-                                        var productDetailResult = GetProductDetail(tokenResult, item2);
+                                        var productDetailResult = GetProductDetail(tokenResult, sku);
                                         // Image, shelf and inventory results are logged but never
                                         // gate the order. A failed detail call skips the rest for
                                         // that SKU, and a price call with no price skips its order.
                                         if (productDetailResult.IsSuccess)
                                         {
                                             apiName = _api["Image"];
-                                            var productImageResult = GetProductImage(tokenResult, item2);
+                                            var productImageResult = GetProductImage(tokenResult, sku);
                                             apiName = _api["Shelves"];
-                                            var productShelvesResult = GetProductOnShelvesInfo(tokenResult, item2);
+                                            var productShelvesResult = GetProductOnShelvesInfo(tokenResult, sku);
                                             apiName = _api["Inventory"];
-                                            var productInventoryResult = GetProductInventory(tokenResult, item2);
+                                            var productInventoryResult = GetProductInventory(tokenResult, sku);
                                             apiName = _api["Price"];
-                                            var DisCountResult = GetDisCount(tokenResult, item2);
+                                            var disCountResult = GetDisCount(tokenResult, sku);
                                             apiName = _api["Order"];
                                             // Only the first PriceList entry is read, so the order is
                                             // placed only when the price call returned one.
-                                            if (DisCountResult.PriceList != null && DisCountResult.PriceList.Count > 0)
+                                            if (disCountResult.PriceList != null && disCountResult.PriceList.Count > 0)
                                             {
-                                                var orderResult = CreateOrder(tokenResult, productDetailResult, DisCountResult.PriceList[0].Price);
+                                                var orderResult = CreateOrder(tokenResult, productDetailResult, disCountResult.PriceList[0].Price);
                                             }
 
                                         }
