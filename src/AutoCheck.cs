@@ -151,11 +151,11 @@ namespace AutoCheck
                                         if (productDetailResult.IsSuccess)
                                         {
                                             apiName = _api["Image"];
-                                            var productImageResult = GetProductImage(tokenResult, sku);
+                                            GetProductImage(tokenResult, sku);
                                             apiName = _api["Shelves"];
-                                            var productShelvesResult = GetProductOnShelvesInfo(tokenResult, sku);
+                                            GetProductOnShelvesInfo(tokenResult, sku);
                                             apiName = _api["Inventory"];
-                                            var productInventoryResult = GetProductInventory(tokenResult, sku);
+                                            GetProductInventory(tokenResult, sku);
                                             apiName = _api["Price"];
                                             var disCountResult = GetDisCount(tokenResult, sku);
                                             apiName = _api["Order"];
@@ -163,7 +163,7 @@ namespace AutoCheck
                                             // placed only when the price call returned one.
                                             if (disCountResult.PriceList != null && disCountResult.PriceList.Count > 0)
                                             {
-                                                var orderResult = CreateOrder(tokenResult, productDetailResult, disCountResult.PriceList[0].Price);
+                                                CreateOrder(tokenResult, productDetailResult, disCountResult.PriceList[0].Price);
                                             }
 
                                         }
